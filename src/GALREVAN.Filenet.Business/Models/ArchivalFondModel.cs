@@ -1,0 +1,19 @@
+using GALREVAN.Framework.Common;
+
+namespace GALREVAN.Filenet.Business.Models
+{
+    public class ArchivalFondModel : PaginationRequest
+    { 
+        public string Name { get; set; }
+
+        public string Code { get; set; }
+
+        public string RecordPeriod { get; set; }
+
+        public string Description { get; set; }
+
+        public ArchivalFondModel()
+        {
+        }
+    }
+}
