@@ -128,6 +128,11 @@ namespace GALREVAN.Filenet.Business.Services
 
             await _dataContext.SaveChangesAsync();
 
+            foreach (var id in deleteIds)
+            {
+                InvalidCache(applicationId, id);
+            }
+
             return true;
         }
 

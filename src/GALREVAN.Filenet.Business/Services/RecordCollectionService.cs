@@ -147,6 +147,11 @@ namespace GALREVAN.Filenet.Business.Services
             }
             await _dataContext.SaveChangesAsync();
 
+            foreach (var id in deleteIds)
+            {
+                InvalidCache(id);
+            }
+
             return true;
         }
 
