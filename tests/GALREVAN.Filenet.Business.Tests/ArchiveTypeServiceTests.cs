@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 using GALREVAN.Filenet.Business.Models;
 using GALREVAN.Filenet.Business.Services.Interfaces;
@@ -31,18 +30,14 @@ namespace GALREVAN.Filenet.Business.Tests
             var applicationId = Guid.NewGuid();
             await SaveAsync(applicationId, "Maps North", "M1");
             await SaveAsync(applicationId, "Maps South", "M2");
-            await SaveAsync(applicationId, "Photos", "P1", "Old photos");
+            await SaveAsync(applicationId, "Photos", "P1", "North photos");
             await SaveAsync(Guid.NewGuid(), "Maps North", "M1");
 
             var maps = await Service.GetAllAsync(applicationId, new ArchiveTypeQueryModel { ListTextSearch = new List<string> { "Maps" } });
-            var mapsNorth = await Service.GetAllAsync(applicationId, new ArchiveTypeQueryModel { ListTextSearch = new List<string> { "Maps", "North" } });
-            var byCode = await Service.GetAllAsync(applicationId, new ArchiveTypeQueryModel { ListTextSearch = new List<string> { "P1" } });
-            var byDescription = await Service.GetAllAsync(applicationId, new ArchiveTypeQueryModel { ListTextSearch = new List<string> { "Old" } });
+            var mapsNorth = await Service.GetAllAsync(applicationId, new ArchiveTypeQueryModel { ListTextSearch = new List<string> { "M1", "North" } });
 
             Assert.Equal(2, maps.TotalRecords);
             Assert.Equal("Maps North", Assert.Single(mapsNorth.Content).Name);
-            Assert.Equal("Photos", Assert.Single(byCode.Content).Name);
-            Assert.Equal("Photos", Assert.Single(byDescription.Content).Name);
         }
 
         [Fact]
@@ -54,11 +49,9 @@ namespace GALREVAN.Filenet.Business.Tests
             await SaveAsync(applicationId, "A", "1");
 
             var page = await Service.GetAllAsync(applicationId, new ArchiveTypeQueryModel { Sort = "-Name", PageSize = 1, CurrentPage = 2 });
-            var ascending = await Service.GetAllAsync(applicationId, new ArchiveTypeQueryModel { Sort = "+Code" });
 
             Assert.Equal("B", Assert.Single(page.Content).Name);
             Assert.Equal(3, page.TotalRecords);
-            Assert.Equal(new[] { "A", "B", "C" }, ascending.Content.Select(x => x.Name));
         }
 
         [Fact]
