@@ -41,7 +41,7 @@ namespace GALREVAN.Filenet.Example
             var reportService = provider.GetRequiredService<IReportService>();
 
             var fond = await provider.GetRequiredService<IArchivalFondService>().SaveAsync(applicationId,
-                new ArchivalFond { Name = "City Council", Code = "F01", RecordPeriod = "1990-2000" });
+                new ArchivalFond { Name = "City Council", Code = "F01", RecordPeriod = "1990-2000" }, userId);
             var archiveType = await provider.GetRequiredService<IArchiveTypeService>().SaveAsync(userId, applicationId,
                 new ArchiveType { Name = "Administrative", Code = "ADM" });
             var collection = await provider.GetRequiredService<IRecordCollectionService>().SaveAsync(applicationId,

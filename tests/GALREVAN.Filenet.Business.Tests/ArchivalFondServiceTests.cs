@@ -24,10 +24,10 @@ namespace GALREVAN.Filenet.Business.Tests
         public async Task GetAllAsync_searches_the_application_fonds_ordered_by_code_and_pages()
         {
             var applicationId = Guid.NewGuid();
-            await Service.SaveAsync(applicationId, new ArchivalFond { Code = "F2", Name = "Court", RecordPeriod = "1990-2000" });
-            await Service.SaveAsync(applicationId, new ArchivalFond { Code = "F1", Name = "Council", RecordPeriod = "1990-1995" });
-            await Service.SaveAsync(applicationId, new ArchivalFond { Code = "F3", Name = "School", RecordPeriod = "2001" });
-            await Service.SaveAsync(Guid.NewGuid(), new ArchivalFond { Code = "F0", Name = "Court", RecordPeriod = "1990" });
+            await Service.SaveAsync(applicationId, new ArchivalFond { Code = "F2", Name = "Court", RecordPeriod = "1990-2000" }, Guid.NewGuid());
+            await Service.SaveAsync(applicationId, new ArchivalFond { Code = "F1", Name = "Council", RecordPeriod = "1990-1995" }, Guid.NewGuid());
+            await Service.SaveAsync(applicationId, new ArchivalFond { Code = "F3", Name = "School", RecordPeriod = "2001" }, Guid.NewGuid());
+            await Service.SaveAsync(Guid.NewGuid(), new ArchivalFond { Code = "F0", Name = "Court", RecordPeriod = "1990" }, Guid.NewGuid());
 
             var byPeriod = await Service.GetAllAsync(applicationId, new ArchivalFondModel { ListTextSearch = new List<string> { "1990" } });
             var page = await Service.GetAllAsync(applicationId, new ArchivalFondModel { PageSize = 2, CurrentPage = 2 });
@@ -41,17 +41,18 @@ namespace GALREVAN.Filenet.Business.Tests
         public async Task SaveAsync_and_the_deletes_keep_GetAsync_in_step_with_the_database()
         {
             var applicationId = Guid.NewGuid();
-            var saved = await Service.SaveAsync(applicationId, new ArchivalFond { Name = "Council" });
-            Assert.Equal(applicationId, saved.ApplicationId);
+            var actorId = Guid.NewGuid();
+            var saved = await Service.SaveAsync(applicationId, new ArchivalFond { Name = "Council" }, actorId);
+            Assert.Equal((applicationId, actorId, actorId), (saved.ApplicationId, saved.CreatedByUserId, saved.LastModifiedByUserId));
             Assert.Equal("Council", (await Service.GetAsync(applicationId, saved.FondId)).Name);
 
-            await Service.SaveAsync(applicationId, new ArchivalFond { FondId = saved.FondId, Name = "Court" });
+            await Service.SaveAsync(applicationId, new ArchivalFond { FondId = saved.FondId, Name = "Court" }, Guid.NewGuid());
             Assert.Equal("Court", (await Service.GetAsync(applicationId, saved.FondId)).Name);
 
             Assert.True(await Service.DeleteManyAsync(applicationId, new[] { saved.FondId }));
             Assert.Null(await Service.GetAsync(applicationId, saved.FondId));
 
-            var other = await Service.SaveAsync(applicationId, new ArchivalFond { Name = "School" });
+            var other = await Service.SaveAsync(applicationId, new ArchivalFond { Name = "School" }, Guid.NewGuid());
             await Service.GetAsync(applicationId, other.FondId);
             await Service.DeleteAsync(applicationId, other.FondId);
             Assert.Null(await Service.GetAsync(applicationId, other.FondId));
@@ -60,10 +61,10 @@ namespace GALREVAN.Filenet.Business.Tests
         [Fact]
         public async Task Unknown_or_foreign_ids_throw_ArchivalFondNotFound()
         {
-            var foreign = await Service.SaveAsync(Guid.NewGuid(), new ArchivalFond { Name = "Council" });
+            var foreign = await Service.SaveAsync(Guid.NewGuid(), new ArchivalFond { Name = "Council" }, Guid.NewGuid());
             var applicationId = Guid.NewGuid();
 
-            var save = await Assert.ThrowsAsync<ArgumentException>(() => Service.SaveAsync(applicationId, new ArchivalFond { FondId = foreign.FondId }));
+            var save = await Assert.ThrowsAsync<ArgumentException>(() => Service.SaveAsync(applicationId, new ArchivalFond { FondId = foreign.FondId }, Guid.NewGuid()));
             var delete = await Assert.ThrowsAsync<ArgumentException>(() => Service.DeleteAsync(applicationId, foreign.FondId));
             var deleteMany = await Assert.ThrowsAsync<ArgumentException>(() => Service.DeleteManyAsync(applicationId, new[] { Guid.NewGuid() }));
 

@@ -83,6 +83,8 @@ namespace GALREVAN.Filenet.Business.Tests
         {
             var foreign = await SaveAsync(Guid.NewGuid(), "Maps", "M1");
             var applicationId = Guid.NewGuid();
+            Assert.NotNull(await Service.GetAsync(foreign.ApplicationId, foreign.ArchiveTypeId));
+            Assert.Null(await Service.GetAsync(applicationId, foreign.ArchiveTypeId));
 
             var save = await Assert.ThrowsAsync<ArgumentException>(() => Service.SaveAsync(Guid.NewGuid(), applicationId, new ArchiveType { ArchiveTypeId = foreign.ArchiveTypeId }));
             var delete = await Assert.ThrowsAsync<ArgumentException>(() => Service.DeleteAsync(applicationId, Guid.NewGuid()));

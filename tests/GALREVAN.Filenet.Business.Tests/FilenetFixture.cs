@@ -45,7 +45,7 @@ namespace GALREVAN.Filenet.Business.Tests
 
         public async Task<(ArchivalFond Fond, ArchiveType ArchiveType, RecordCollection Collection)> SeedAsync(Guid applicationId, string name, string status = "OPEN")
         {
-            var fond = await Get<IArchivalFondService>().SaveAsync(applicationId, new ArchivalFond { Name = $"{name} fond", Code = name });
+            var fond = await Get<IArchivalFondService>().SaveAsync(applicationId, new ArchivalFond { Name = $"{name} fond", Code = name }, Guid.NewGuid());
             var archiveType = await Get<IArchiveTypeService>().SaveAsync(Guid.NewGuid(), applicationId, new ArchiveType { Name = $"{name} type", Code = name });
             var collection = await Get<IRecordCollectionService>().SaveAsync(applicationId,
                 new RecordCollection { FondId = fond.FondId, ArchiveTypeId = archiveType.ArchiveTypeId, Title = $"{name} collection", RecordCollectionNumber = name, Status = status }, Guid.NewGuid());

@@ -67,15 +67,18 @@ namespace GALREVAN.Filenet.Business.Tests
         }
 
         [Fact]
-        public async Task Deleting_unknown_or_foreign_ids_throws_RecordCollectionNotFound()
+        public async Task Unknown_or_foreign_ids_throw_RecordCollectionNotFound()
         {
             var foreign = (await _fixture.SeedAsync(Guid.NewGuid(), "A")).Collection;
             var applicationId = Guid.NewGuid();
+            Assert.NotNull(await Service.GetAsync(foreign.ApplicationId, foreign.RecordCollectionId));
+            Assert.Null(await Service.GetAsync(applicationId, foreign.RecordCollectionId));
 
+            var save = await Assert.ThrowsAsync<ArgumentException>(() => Service.SaveAsync(applicationId, new RecordCollection { RecordCollectionId = foreign.RecordCollectionId, FondId = foreign.FondId, Title = "Minutes" }, Guid.NewGuid()));
             var delete = await Assert.ThrowsAsync<ArgumentException>(() => Service.DeleteAsync(applicationId, foreign.RecordCollectionId));
             var deleteMany = await Assert.ThrowsAsync<ArgumentException>(() => Service.DeleteManyAsync(applicationId, new[] { Guid.NewGuid() }));
 
-            Assert.All(new[] { delete, deleteMany }, x => Assert.Equal(IRecordCollectionService.Message_RecordCollectionNotFound, x.Message));
+            Assert.All(new[] { save, delete, deleteMany }, x => Assert.Equal(IRecordCollectionService.Message_RecordCollectionNotFound, x.Message));
         }
     }
 }

@@ -88,6 +88,8 @@ namespace GALREVAN.Filenet.Business.Tests
         {
             var foreign = await Service.SaveAsync(Guid.NewGuid(), new Record { Title = "Minutes" }, Guid.NewGuid());
             var applicationId = Guid.NewGuid();
+            Assert.NotNull(await Service.GetAsync(foreign.ApplicationId, foreign.RecordId));
+            Assert.Null(await Service.GetAsync(applicationId, foreign.RecordId));
 
             var save = await Assert.ThrowsAsync<ArgumentException>(() => Service.SaveAsync(applicationId, new Record { RecordId = foreign.RecordId }, Guid.NewGuid()));
             var delete = await Assert.ThrowsAsync<ArgumentException>(() => Service.DeleteAsync(applicationId, Guid.NewGuid()));

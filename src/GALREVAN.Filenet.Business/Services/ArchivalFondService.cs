@@ -60,15 +60,15 @@ namespace GALREVAN.Filenet.Business.Services
             });
         }
 
-        public async Task<ArchivalFond> SaveAsync(Guid applicationId, ArchivalFond archivalFond)
+        public async Task<ArchivalFond> SaveAsync(Guid applicationId, ArchivalFond archivalFond, Guid actorId)
         {
             if (archivalFond.FondId == Guid.Empty)
             {
                 archivalFond.FondId = Guid.NewGuid();
                 archivalFond.CreatedOnDate= DateTime.Now;
                 archivalFond.LastModifiedOnDate = DateTime.Now;
-                archivalFond.CreatedByUserId = Guid.NewGuid();
-                archivalFond.LastModifiedByUserId = Guid.NewGuid();
+                archivalFond.CreatedByUserId = actorId;
+                archivalFond.LastModifiedByUserId = actorId;
                 archivalFond.ApplicationId = applicationId;
                 await _dataContext.ArchivalFonds.AddAsync(archivalFond);
             }

@@ -45,7 +45,7 @@ namespace GALREVAN.Filenet.Business.Services
         }
         public async Task<ArchiveType> GetAsync(Guid applicationId, Guid id)
         {
-            var cacheKey = BuildCacheKey(id);
+            var cacheKey = BuildCacheKey(applicationId, id);
             return await _cacheService.GetOrCreate(cacheKey, async () =>
             {
                 return await _dataContext.ArchiveTypes.FirstOrDefaultAsync(x => x.ApplicationId == applicationId && x.ArchiveTypeId == id);
@@ -75,7 +75,7 @@ namespace GALREVAN.Filenet.Business.Services
                 _dataContext.ArchiveTypes.Update(archiveType);
             }
             await _dataContext.SaveChangesAsync();
-            InvalidCache(archiveType.ArchiveTypeId);
+            InvalidCache(applicationId, archiveType.ArchiveTypeId);
             return archiveType;
         }
 
@@ -88,7 +88,7 @@ namespace GALREVAN.Filenet.Business.Services
             }
             _dataContext.ArchiveTypes.Remove(archiveType);
             await _dataContext.SaveChangesAsync();
-            InvalidCache(archiveType.ArchiveTypeId);
+            InvalidCache(applicationId, archiveType.ArchiveTypeId);
             return archiveType;
         }
         public async Task<bool> DeleteManyAsync(Guid applicationId, Guid[] deleteIds)
@@ -105,23 +105,23 @@ namespace GALREVAN.Filenet.Business.Services
             await _dataContext.SaveChangesAsync();
             foreach (var id in deleteIds)
             {
-                InvalidCache(id);
+                InvalidCache(applicationId, id);
             }
             return true;
         }
 
 
 
-        private void InvalidCache(Guid id)
+        private void InvalidCache(Guid applicationId, Guid id)
         {
-            var cacheKey = BuildCacheKey(id);
+            var cacheKey = BuildCacheKey(applicationId, id);
             var cacheMasterKey = BuildCacheMasterKey();
             _cacheService.Remove(cacheKey);
             _cacheService.Remove(cacheMasterKey);
         }
-        private string BuildCacheKey(Guid id)
+        private string BuildCacheKey(Guid applicationId, Guid id)
         {
-            return $"{CachePrefix}{id.ToString()}";
+            return $"{CachePrefix}{applicationId}-{id.ToString()}";
         }
         private string BuildCacheMasterKey()
         {

@@ -80,7 +80,7 @@ namespace GALREVAN.Filenet.Business.Services
 
         public virtual async Task<RecordCollection> GetAsync(Guid applicationId, Guid id)
         {
-            var key = BuildCacheKey(id);
+            var key = BuildCacheKey(applicationId, id);
 
             return await _cacheService.GetOrCreate(key, async () =>
             {
@@ -102,15 +102,22 @@ namespace GALREVAN.Filenet.Business.Services
             }
             else
             {
+                var exists = await _dataContext.RecordCollections.AnyAsync(x => x.ApplicationId == applicationId && x.RecordCollectionId == recordCollection.RecordCollectionId);
+                if (!exists)
+                {
+                    throw new ArgumentException("RecordCollectionNotFound");
+                }
+
                 recordCollection.LastModifiedOnDate = DateTime.Now;
                 recordCollection.LastModifiedByUserId = actorId;
+                recordCollection.ApplicationId = applicationId;
 
                 _dataContext.RecordCollections.Update(recordCollection);
             }
 
             await _dataContext.SaveChangesAsync();
 
-            InvalidCache(recordCollection.RecordCollectionId);
+            InvalidCache(applicationId, recordCollection.RecordCollectionId);
 
             return recordCollection;
         }
@@ -127,7 +134,7 @@ namespace GALREVAN.Filenet.Business.Services
             _dataContext.RecordCollections.Remove(recordCollection);
             await _dataContext.SaveChangesAsync();
 
-            InvalidCache(recordCollection.RecordCollectionId);
+            InvalidCache(applicationId, recordCollection.RecordCollectionId);
 
             return recordCollection;
         }
@@ -149,24 +156,24 @@ namespace GALREVAN.Filenet.Business.Services
 
             foreach (var id in deleteIds)
             {
-                InvalidCache(id);
+                InvalidCache(applicationId, id);
             }
 
             return true;
         }
 
-        private void InvalidCache(Guid id)
+        private void InvalidCache(Guid applicationId, Guid id)
         {
-            var key = BuildCacheKey(id);
+            var key = BuildCacheKey(applicationId, id);
             var key2 = BuildCacheMasterKey();
 
             _cacheService.Remove(key);
             _cacheService.Remove(key2);
         }
 
-        private string BuildCacheKey(Guid id)
+        private string BuildCacheKey(Guid applicationId, Guid id)
         {
-            return string.Format("{0}{1}", CachePrefix, id);
+            return string.Format("{0}{1}-{2}", CachePrefix, applicationId, id);
         }
 
         private string BuildCacheMasterKey()

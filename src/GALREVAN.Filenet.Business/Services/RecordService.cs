@@ -90,7 +90,7 @@ namespace GALREVAN.Filenet.Business.Services
 
         public virtual async Task<Record> GetAsync(Guid applicationId, Guid id)
         {
-            var cacheKey = BuildCacheKey(id);
+            var cacheKey = BuildCacheKey(applicationId, id);
             return await CacheService.GetOrCreate(cacheKey, async () =>
             {
                 return await FilenetDataContext.Records.FirstOrDefaultAsync(x => x.ApplicationId == applicationId && x.RecordId == id);
@@ -131,7 +131,7 @@ namespace GALREVAN.Filenet.Business.Services
             }
 
             await FilenetDataContext.SaveChangesAsync();
-            InvalidCache(record.RecordId);
+            InvalidCache(applicationId, record.RecordId);
 
             return record;
         }
@@ -146,7 +146,7 @@ namespace GALREVAN.Filenet.Business.Services
             FilenetDataContext.Records.Remove(result);
 
             await FilenetDataContext.SaveChangesAsync();
-            InvalidCache(result.RecordId);
+            InvalidCache(applicationId, result.RecordId);
 
             return result;
         }
@@ -166,22 +166,22 @@ namespace GALREVAN.Filenet.Business.Services
             await FilenetDataContext.SaveChangesAsync();
             foreach (var id in deleteIds)
             {
-                InvalidCache(id);
+                InvalidCache(applicationId, id);
             }
 
             return true;
         }
 
-        private void InvalidCache(Guid id)
+        private void InvalidCache(Guid applicationId, Guid id)
         {
-            var cacheKey = BuildCacheKey(id);
+            var cacheKey = BuildCacheKey(applicationId, id);
             var masterKey = BuildCacheMasterKey();
             CacheService.Remove(cacheKey);
             CacheService.Remove(masterKey);
         }
-        private string BuildCacheKey(Guid id)
+        private string BuildCacheKey(Guid applicationId, Guid id)
         {
-            return $"{CachePrefix}{id}";
+            return $"{CachePrefix}{applicationId}-{id}";
         }
         private string BuildCacheMasterKey()
         {

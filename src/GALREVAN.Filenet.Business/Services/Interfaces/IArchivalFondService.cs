@@ -22,7 +22,7 @@ namespace GALREVAN.Filenet.Business.Services.Interfaces
 
         Task<ArchivalFond> GetAsync(Guid applicationId, Guid id);
 
-        Task<ArchivalFond> SaveAsync(Guid applicationId, ArchivalFond archivalFond);
+        Task<ArchivalFond> SaveAsync(Guid applicationId, ArchivalFond archivalFond, Guid actorId);
 
         Task<ArchivalFond> DeleteAsync(Guid applicationId, Guid id);
 
