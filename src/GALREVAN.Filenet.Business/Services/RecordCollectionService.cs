@@ -143,14 +143,14 @@ namespace GALREVAN.Filenet.Business.Services
         {
             foreach (var id in deleteIds)
             {
-                var by = await _dataContext.RecordCollections.FirstOrDefaultAsync(x => x.ApplicationId == applicationId && x.RecordCollectionId == id);
+                var recordCollection = await _dataContext.RecordCollections.FirstOrDefaultAsync(x => x.ApplicationId == applicationId && x.RecordCollectionId == id);
 
-                if (by == null)
+                if (recordCollection == null)
                 {
                     throw new ArgumentException("RecordCollectionNotFound");
                 }
 
-                _dataContext.RecordCollections.Remove(by);
+                _dataContext.RecordCollections.Remove(recordCollection);
             }
             await _dataContext.SaveChangesAsync();
 
@@ -165,10 +165,10 @@ namespace GALREVAN.Filenet.Business.Services
         private void InvalidCache(Guid applicationId, Guid id)
         {
             var key = BuildCacheKey(applicationId, id);
-            var key2 = BuildCacheMasterKey();
+            var masterKey = BuildCacheMasterKey();
 
             _cacheService.Remove(key);
-            _cacheService.Remove(key2);
+            _cacheService.Remove(masterKey);
         }
 
         private string BuildCacheKey(Guid applicationId, Guid id)
