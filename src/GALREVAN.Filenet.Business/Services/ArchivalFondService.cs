@@ -53,7 +53,7 @@ namespace GALREVAN.Filenet.Business.Services
         {
             var cacheKey = BuildCacheKey(applicationId, id);
 
-            return await _cacheService.GetOrCreate($"{cacheKey}",
+            return await _cacheService.GetOrCreate(cacheKey,
             async () =>
             {
                 return await _dataContext.ArchivalFonds.FirstOrDefaultAsync(x => x.ApplicationId == applicationId && x.FondId == id);

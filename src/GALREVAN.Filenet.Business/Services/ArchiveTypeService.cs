@@ -121,7 +121,7 @@ namespace GALREVAN.Filenet.Business.Services
         }
         private string BuildCacheKey(Guid applicationId, Guid id)
         {
-            return $"{CachePrefix}{applicationId}-{id.ToString()}";
+            return $"{CachePrefix}{applicationId}-{id}";
         }
         private string BuildCacheMasterKey()
         {
